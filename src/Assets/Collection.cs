@@ -69,8 +69,8 @@ namespace Behave.Assets
 
         /// <summary>
         /// Position in the library's list, so it shifts when earlier collections are removed and is
-        /// -1 if not in the library. m_Library is only set by the copying constructor or by
-        /// deserialization.
+        /// -1 if not in the library. m_Library is set by Library.Add, by the copying constructor or
+        /// by deserialization.
         /// </summary>
         public int ID { get { return m_Library.Collections.IndexOf(this); } }
 

@@ -107,4 +107,172 @@ namespace Behave.Assets
             set { m_Name = value; }
         }
     }
+
+    [ProtoContract(Name = @"AddAgentTrees")]
+    internal class AddAgentTrees : ProtocolMessage
+    {
+        public AddAgentTrees()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"AddBreakPoint")]
+    internal class AddBreakPoint : ProtocolMessage
+    {
+        public AddBreakPoint()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"AddCollection")]
+    internal class AddCollection : ProtocolMessage
+    {
+        public AddCollection()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"AddOverride")]
+    internal class AddOverride : ProtocolMessage
+    {
+        public AddOverride()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"AddTree")]
+    internal class AddTree : ProtocolMessage
+    {
+        public AddTree()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"DebuggerSettings")]
+    internal class DebuggerSettings : ProtocolMessage
+    {
+        public DebuggerSettings()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"MessageContainer")]
+    internal class MessageContainer : ProtocolMessage
+    {
+        public MessageContainer()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"Ping")]
+    internal class Ping : ProtocolMessage
+    {
+        public Ping()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"RemoveAgent")]
+    internal class RemoveAgent : ProtocolMessage
+    {
+        public RemoveAgent()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"RemoveBreakPoint")]
+    internal class RemoveBreakPoint : ProtocolMessage
+    {
+        public RemoveBreakPoint()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"RemoveCollection")]
+    internal class RemoveCollection : ProtocolMessage
+    {
+        public RemoveCollection()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"RemoveOverride")]
+    internal class RemoveOverride : ProtocolMessage
+    {
+        public RemoveOverride()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"RemoveTree")]
+    internal class RemoveTree : ProtocolMessage
+    {
+        public RemoveTree()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"ResetTree")]
+    internal class ResetTree : ProtocolMessage
+    {
+        public ResetTree()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"SetTreePlugged")]
+    internal class SetTreePlugged : ProtocolMessage
+    {
+        public SetTreePlugged()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"TickTree")]
+    internal class TickTree : ProtocolMessage
+    {
+        public TickTree()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"UpdateBreakPoint")]
+    internal class UpdateBreakPoint : ProtocolMessage
+    {
+        public UpdateBreakPoint()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"UpdateCollection")]
+    internal class UpdateCollection : ProtocolMessage
+    {
+        public UpdateCollection()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"UpdateOverride")]
+    internal class UpdateOverride : ProtocolMessage
+    {
+        public UpdateOverride()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"UpdateTree")]
+    internal class UpdateTree : ProtocolMessage
+    {
+        public UpdateTree()
+        {
+        }
+    }
+
+    [ProtoContract(Name = @"VersionContainer")]
+    internal class VersionContainer : ProtocolMessage
+    {
+        public VersionContainer()
+        {
+        }
+    }
 }

@@ -89,7 +89,7 @@ namespace Behave.Debugger
         /// never yields, since they resolve to their base key. Unknown keys return null rather than
         /// throwing.
         /// </summary>
-        protected internal override object Deserialize(int key, object obj, ProtoReader reader)
+        protected override object Deserialize(int key, object obj, ProtoReader reader)
         {
             switch (key)
             {

@@ -191,9 +191,7 @@ namespace Behave.Assets
             get { return m_Comment; }
             set
             {
-                // Throws if m_Comment is null, which is possible after deserialization when the
-                // field was absent.
-                if (m_Comment.Equals(value)) { return; }
+                if (string.Equals(m_Comment, value)) { return; }
                 m_Comment = value;
                 IsDirty = true;
             }

@@ -82,6 +82,10 @@ namespace Behave.Tests
             Assert.False(first.IsDirty);
             Assert.Single(editor.Changes);
             Assert.Equal("Move_1copy", Library.CleanName("Move_1 (copy)!"));
+
+            first.Comment = null;
+            first.Comment = "again";
+            Assert.Equal("again", first.Comment);
         }
 
         [Fact]

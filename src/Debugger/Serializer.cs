@@ -153,14 +153,14 @@ namespace Behave.Debugger
                 case 57: return Read((VersionContainer)obj, reader);
                 // Enums have no instance to fill, so keys 58 to 65 go through helpers that unbox
                 // the current value or start from the enum default.
-                case 58: return _58(obj, reader);
-                case 59: return _59(obj, reader);
-                case 60: return _60(obj, reader);
-                case 61: return _61(obj, reader);
-                case 62: return _62(obj, reader);
-                case 63: return _63(obj, reader);
-                case 64: return _64(obj, reader);
-                case 65: return _65(obj, reader);
+                case 58: return ReadTesterType(obj, reader);
+                case 59: return ReadPrioritySelectorType(obj, reader);
+                case 60: return ReadComponentCompletionType(obj, reader);
+                case 61: return ReadChildCompletionType(obj, reader);
+                case 62: return ReadOperatorType(obj, reader);
+                case 63: return ReadGateType(obj, reader);
+                case 64: return ReadMessageType(obj, reader);
+                case 65: return ReadParameterType(obj, reader);
                 default:
                     return null;
             }
@@ -170,82 +170,74 @@ namespace Behave.Debugger
         /// Reads a TesterType. A null incoming value means no prior value, so the enum default is
         /// passed to Read instead of unboxing null, which would throw.
         /// </summary>
-        internal static object _58(object value, ProtoReader reader)
+        internal static object ReadTesterType(object value, ProtoReader reader)
         {
             if (value != null) { return Read((TesterType)value, reader); }
-            TesterType fallback = default(TesterType);
-            return Read(fallback, reader);
+            return Read(default(TesterType), reader);
         }
 
         /// <summary>
-        /// Same pattern as _58 for PrioritySelectorType: unbox when present, otherwise read from
-        /// the default value.
+        /// Same pattern as ReadTesterType for PrioritySelectorType: unbox when present, otherwise
+        /// read from the default value.
         /// </summary>
-        internal static object _59(object value, ProtoReader reader)
+        internal static object ReadPrioritySelectorType(object value, ProtoReader reader)
         {
             if (value != null) { return Read((PrioritySelectorType)value, reader); }
-            PrioritySelectorType fallback = default(PrioritySelectorType);
-            return Read(fallback, reader);
+            return Read(default(PrioritySelectorType), reader);
         }
 
         /// <summary>
-        /// Same pattern as _58 for ComponentCompletionType.
+        /// Same pattern as ReadTesterType for ComponentCompletionType.
         /// </summary>
-        internal static object _60(object value, ProtoReader reader)
+        internal static object ReadComponentCompletionType(object value, ProtoReader reader)
         {
             if (value != null) { return Read((ComponentCompletionType)value, reader); }
-            ComponentCompletionType fallback = default(ComponentCompletionType);
-            return Read(fallback, reader);
+            return Read(default(ComponentCompletionType), reader);
         }
 
         /// <summary>
-        /// Same pattern as _58 for ChildCompletionType.
+        /// Same pattern as ReadTesterType for ChildCompletionType.
         /// </summary>
-        internal static object _61(object value, ProtoReader reader)
+        internal static object ReadChildCompletionType(object value, ProtoReader reader)
         {
             if (value != null) { return Read((ChildCompletionType)value, reader); }
-            ChildCompletionType fallback = default(ChildCompletionType);
-            return Read(fallback, reader);
+            return Read(default(ChildCompletionType), reader);
         }
 
         /// <summary>
-        /// Same pattern as _58 for OperatorType.
+        /// Same pattern as ReadTesterType for OperatorType.
         /// </summary>
-        internal static object _62(object value, ProtoReader reader)
+        internal static object ReadOperatorType(object value, ProtoReader reader)
         {
             if (value != null) { return Read((OperatorType)value, reader); }
-            OperatorType fallback = default(OperatorType);
-            return Read(fallback, reader);
+            return Read(default(OperatorType), reader);
         }
 
         /// <summary>
-        /// Same pattern as _58 for GateType.
+        /// Same pattern as ReadTesterType for GateType.
         /// </summary>
-        internal static object _63(object value, ProtoReader reader)
+        internal static object ReadGateType(object value, ProtoReader reader)
         {
             if (value != null) { return Read((GateType)value, reader); }
-            GateType fallback = default(GateType);
-            return Read(fallback, reader);
+            return Read(default(GateType), reader);
         }
 
         /// <summary>
-        /// Same pattern as _58 for MessageType.
+        /// Same pattern as ReadTesterType for MessageType.
         /// </summary>
-        internal static object _64(object value, ProtoReader reader)
+        internal static object ReadMessageType(object value, ProtoReader reader)
         {
             if (value != null) { return Read((MessageType)value, reader); }
-            MessageType fallback = default(MessageType);
-            return Read(fallback, reader);
+            return Read(default(MessageType), reader);
         }
 
         /// <summary>
-        /// Same pattern as _58 for ParameterType.
+        /// Same pattern as ReadTesterType for ParameterType.
         /// </summary>
-        internal static object _65(object value, ProtoReader reader)
+        internal static object ReadParameterType(object value, ProtoReader reader)
         {
             if (value != null) { return Read((ParameterType)value, reader); }
-            ParameterType fallback = default(ParameterType);
-            return Read(fallback, reader);
+            return Read(default(ParameterType), reader);
         }
     }
 }

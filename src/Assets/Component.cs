@@ -1,4 +1,3 @@
-using Behave.Assets;
 using ProtoBuf;
 using System;
 using System.Collections.Generic;
@@ -306,7 +305,7 @@ namespace Behave.Assets
             tree.BaseConnection = new Connection(null, tree.SelectedComponent);
             // Shifts the copied subtree so the root sits at x 0, y kDefaultYPosition. For example,
             // a root at (120, 300) moves by (-120, -230).
-            Drag(tree.SelectedComponent, new Behave.Assets.Point(-tree.SelectedComponent.Position.X, -tree.SelectedComponent.Position.Y + kDefaultYPosition), true);
+            Drag(tree.SelectedComponent, new Point(-tree.SelectedComponent.Position.X, -tree.SelectedComponent.Position.Y + kDefaultYPosition), true);
 
             // Create a reference node in its place
             Component replacedReference = new Reference(tree, component.m_Tree);
